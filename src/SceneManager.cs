@@ -76,6 +76,7 @@ public class SceneManager : MonoBehaviour {
 		crossPromoLoaded = false;
 		bannerLoaded = false;
 		gameState = "Splash";
+		StartCoroutine (HideBannerDuringMenu (.5f));
 		leftApp = false;
 		hiScore = PlayerPrefs.GetInt ("HiScore");
 		coin = PlayerPrefs.GetInt ("Coin");
@@ -471,6 +472,7 @@ public class SceneManager : MonoBehaviour {
 		leftApp = false;
 		if (gameState == "GameOver") {
 			Application.OpenURL ("fb://page/100000000000001");
+			StartCoroutine ("OpenFacebookWeb");
 		}
 	}
 
@@ -484,6 +486,7 @@ public class SceneManager : MonoBehaviour {
 			wentToFBPage = true;
 			if (gameState == "Shop") {
 				Application.OpenURL ("fb://page/100000000000001");
+				StartCoroutine ("OpenFacebookWeb");
 			}
 		} else {
 			Managers.themeManager.SelectTheme23 ();

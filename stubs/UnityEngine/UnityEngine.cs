@@ -253,7 +253,7 @@ namespace UnityEngine {
 		static System.Random random = new System.Random ();
 		public static void InitState (int seed) { random = new System.Random (seed); }
 		public static float value { get { return (float)random.NextDouble (); } }
-		public static int Range (int min, int max) { return max <= min ? min : random.Next (min, max); }
+		public static int Range (int min, int max) { return random.Next (min, max); }
 	}
 
 	public static class Time {

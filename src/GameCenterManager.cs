@@ -37,11 +37,14 @@ public class GameCenterManager : MonoBehaviour {
 
 	/// <summary>
 	/// Leaderboard access is only allowed on the game over screen; the score is sent before the UI
-	/// opens.
+	/// opens. Signed out, both wait for the sign-in's answer.
 	/// </summary>
 	public void ShowGameCenter(){
 		if (SceneManager.gameState == "GameOver") {
-			AuthenticateUser ();
+			if (!Social.localUser.authenticated) {
+				Social.localUser.Authenticate ((bool success) => { if (success) ShowGameCenter (); });
+				return;
+			}
 			Social.ReportScore ( (long)PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
 			PlayGamesPlatform.Instance.LoadScores (leaderboardID, null);
 			PlayGamesPlatform.Instance.ShowLeaderboardUI (leaderboardID);

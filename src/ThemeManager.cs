@@ -178,9 +178,9 @@ public class ThemeManager : MonoBehaviour {
 	public bool ThemeUnlockable() {
 		//Check if there're some theme remaining.
 		bool hasUnpurchasedTheme = false;
-		for(int i=0; i<cubeTextures.Length; i++)
+		for(int i=1; i<cubeTextures.Length; i++)
 		{
-			// An unset key reads 0, meaning locked; index 0 is counted too, although
+			// An unset key reads 0, meaning locked; index 0 is skipped, as it is never saved and
 			// LoadThemeStatus always shows it unlocked.
 			if(PlayerPrefs.GetInt("UnlockTheme"+i.ToString()) == 0)
 			{

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using GooglePlayGames;
 using Soomla.Store;
 using UnityEngine;
 using Xunit;
@@ -212,10 +213,12 @@ public class JobTests {
 	public void Job11_ANewBestIsReportedAndShownOnTheBoard () {
 		Game.New ();
 		Game.StartRun ();
+		// Signed out since the start: the best waits for the sign-in that the board asks for.
+		PlayGamesPlatform.Instance.SignOut ();
 		Game.Do ("right", "wait 3", "wait 3", "left", Game.die);
 		Assert.Equal ("NEW BEST", Scene.newBestText.text);
+		Assert.Contains ("Leaderboard YOUR_LEADERBOARD_ID: best 2", Game.Do ("gameCenterManager ShowGameCenter", "wait 0.1"));
 		Assert.True (Social.localUser.authenticated);
-		Assert.Contains ("Leaderboard YOUR_LEADERBOARD_ID: best 2", Game.Do ("gameCenterManager ShowGameCenter"));
 	}
 
 	[Fact]

@@ -1,5 +1,7 @@
 // Stand-in for Google Play Games sign-in and leaderboards (GooglePlayGames): sign-in always
-// succeeds, reported scores are kept per leaderboard, and the leaderboard UI is a printed line.
+// succeeds, its answer coming on the next frame; reported scores are kept per leaderboard, a score
+// reported while signed out is dropped, and the leaderboard UI is a printed line. Only a test's own
+// call signs out.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -17,11 +19,19 @@ namespace GooglePlayGames {
 		public bool authenticated { get; private set; }
 
 		public void Authenticate (Action<bool> callback) {
-			authenticated = true;
-			callback?.Invoke (true);
+			PlayerLoop.NextFrame (() => {
+				authenticated = true;
+				callback?.Invoke (true);
+			});
 		}
 
+		public void SignOut () { authenticated = false; }
+
 		public void ReportScore (long score, string board, Action<bool> callback) {
+			if (!authenticated) {
+				callback?.Invoke (false);
+				return;
+			}
 			best [board] = Math.Max (score, best.GetValueOrDefault (board));
 			callback?.Invoke (true);
 		}
@@ -29,7 +39,8 @@ namespace GooglePlayGames {
 		public void LoadScores (string board, Action<bool> callback) { callback?.Invoke (best.ContainsKey (board)); }
 
 		public void ShowLeaderboardUI (string board) {
-			Console.WriteLine ("Leaderboard " + board + ": best " + best.GetValueOrDefault (board));
+			if (authenticated)
+				Console.WriteLine ("Leaderboard " + board + ": best " + best.GetValueOrDefault (board));
 		}
 	}
 }

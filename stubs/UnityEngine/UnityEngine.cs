@@ -139,6 +139,7 @@ namespace UnityEngine {
 	public static class PlayerLoop {
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo> ();
 		static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)> ();
+		static List<Action> answers = new List<Action> ();
 		public const float frameTime = 1f / 60;
 
 		internal static MethodInfo Method (Type type, string name) {
@@ -152,6 +153,7 @@ namespace UnityEngine {
 		public static void Reset () {
 			GameObject.all.Clear ();
 			touching.Clear ();
+			answers.Clear ();
 			Time.timeScale = 1;
 		}
 
@@ -167,17 +169,25 @@ namespace UnityEngine {
 			Broadcast ("Start");
 		}
 
+		/// <summary>
+		/// A service's answer, run at the start of the next frame.
+		/// </summary>
+		public static void NextFrame (Action answer) { answers.Add (answer); }
+
 		public static void Broadcast (string methodName, object value = null) {
 			foreach (GameObject g in GameObject.all.ToList ())
 				g.SendMessage (methodName, value);
 		}
 
 		/// <summary>
-		/// One frame: Update of the scripts on active objects, then coroutines, then trigger
-		/// contacts that have just begun.
+		/// One frame: the services' answers, Update of the scripts on active objects, then
+		/// coroutines, then trigger contacts that have just begun.
 		/// </summary>
 		public static void Frame () {
 			Time.deltaTime = frameTime * Time.timeScale;
+			List<Action> now = answers.ToList ();
+			answers.Clear ();
+			now.ForEach (answer => answer ());
 			foreach (GameObject g in GameObject.all.Where (g => g.activeInHierarchy).ToList ())
 				g.SendMessage ("Update");
 			foreach (MonoBehaviour script in Scripts<MonoBehaviour> (false))

@@ -225,22 +225,19 @@ public class ThemeManager : MonoBehaviour {
 	
 	private Texture2D LoadTexture(string fileName)
 	{   
-		Texture2D m_Result = new Texture2D(1, 1);
-		m_Result = Resources.Load(fileName, typeof(Texture2D)) as Texture2D;
+		Texture2D texture = Resources.Load(fileName, typeof(Texture2D)) as Texture2D;
 		Resources.UnloadUnusedAssets();
-		return m_Result;
+		return texture;
 	}
 
 	private Sprite LoadSprite(string fileName)
 	{   
-		Sprite m_sResult;
-		Texture2D m_Result = new Texture2D(1, 1);
-		m_Result = LoadTexture(fileName);
+		Texture2D texture = LoadTexture(fileName);
 		// Assumes every shop texture is at least 256 by 256, because the sprite rect is fixed at
 		// that size.
-		m_sResult = Sprite.Create (m_Result, new Rect (0, 0, 256, 256), new Vector2(0.5f,0.5f));
+		Sprite sprite = Sprite.Create (texture, new Rect (0, 0, 256, 256), new Vector2(0.5f,0.5f));
 		Resources.UnloadUnusedAssets();
-		return m_sResult;
+		return sprite;
 	}
 
 	public void SaveThemeStatus () {

@@ -45,7 +45,7 @@ public class GameCenterManager : MonoBehaviour {
 				Social.localUser.Authenticate ((bool success) => { if (success) ShowGameCenter (); });
 				return;
 			}
-			Social.ReportScore ( (long)PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
+			Social.ReportScore (PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
 			PlayGamesPlatform.Instance.LoadScores (leaderboardID, null);
 			PlayGamesPlatform.Instance.ShowLeaderboardUI (leaderboardID);
 		}
@@ -60,7 +60,7 @@ public class GameCenterManager : MonoBehaviour {
 
 	void ProcessAuthentication (bool success) {
 		if (success) {
-			Social.ReportScore ((long)PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
+			Social.ReportScore (PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
 		}
 	}
 
@@ -76,7 +76,7 @@ public class GameCenterManager : MonoBehaviour {
 	/// </summary>
 	public void SendScoreToGC(){
 		if (Social.localUser.authenticated) {
-			Social.ReportScore ((long)PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
+			Social.ReportScore (PlayerPrefs.GetInt("HiScore"), leaderboardID, null);
 		}
 	}
 

@@ -46,11 +46,11 @@ public class AdsManager : MonoBehaviour {
 		}
 	}
 
-	public void FetchIncentivezedAd () {
+	public void FetchIncentivizedAd () {
 		incentivizedReady = true;
 	}
 
-	public bool isIncetivizedReady () {
+	public bool IsIncentivizedReady () {
 		return incentivizedReady;
 	}
 

@@ -18,7 +18,7 @@ public class IAPManager : MonoBehaviour {
 		purchased = false;
 		StoreEvents.OnItemPurchased += PurchaseCallback;
 		StoreEvents.OnRestoreTransactionsFinished += RestoreTransactionsCallback;
-		StoreEvents.OnSoomlaStoreInitialized += onSoomlaStoreIntitialized;
+		StoreEvents.OnSoomlaStoreInitialized += OnSoomlaStoreInitialized;
 		SoomlaStore.Initialize(new IAPItems());
 	}
 
@@ -33,7 +33,7 @@ public class IAPManager : MonoBehaviour {
 		}
 	}
 
-	void onSoomlaStoreIntitialized() {}
+	void OnSoomlaStoreInitialized() {}
 
 	/// <summary>
 	/// After a purchase or restore, polls ownership every 0.5 s on the game over screen.

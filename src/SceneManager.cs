@@ -126,7 +126,7 @@ public class SceneManager : MonoBehaviour {
 			if (PlayerPrefs.GetInt ("RemoveAds") == 0) {
 				Managers.adsManager.FetchInterstitialAd ();
 			}
-			Managers.adsManager.FetchIncentivezedAd ();
+			Managers.adsManager.FetchIncentivizedAd ();
 		}
 		// The walls are cleaned 0.068 s into the 0.68 s flash, so the reset is hidden behind it.
 		StartCoroutine (FlashScreen (.68f));
@@ -148,8 +148,8 @@ public class SceneManager : MonoBehaviour {
 		if (PlayerPrefs.GetInt ("RemoveAds") == 0 && !Managers.adsManager.IsInterstitialReady()) {
 			Managers.adsManager.FetchInterstitialAd ();
 		}
-		if (Managers.adsManager.isIncetivizedReady () == false) {
-			Managers.adsManager.FetchIncentivezedAd ();
+		if (Managers.adsManager.IsIncentivizedReady () == false) {
+			Managers.adsManager.FetchIncentivizedAd ();
 		}
 
 		Managers.themeManager.ChangeBGColor ();

@@ -10,8 +10,8 @@ public class MobileNative {
 		string path = Path.Combine(Application.persistentDataPath, "screenshot.png");
 		Directory.CreateDirectory(Application.persistentDataPath);
 		File.WriteAllBytes(path, ScreenCapture.Capture().EncodeToPNG());
-		using (AndroidJavaClass myjc = new AndroidJavaClass ("com.telbetor.share.Unity3dHelper")) {
-			myjc.CallStatic ("shareImage", path, msg);
+		using (AndroidJavaClass javaClass = new AndroidJavaClass ("com.telbetor.share.Unity3dHelper")) {
+			javaClass.CallStatic ("shareImage", path, msg);
 		}
 	}
 }

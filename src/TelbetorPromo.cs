@@ -19,8 +19,8 @@ public class TelbetorPromo {
 class TelbetorPromotionAndroid{
 
 	public static void Show(){
-		using (AndroidJavaClass myjc = new AndroidJavaClass ("com.telbetor.promotion.Unity3d.Unity3dHelper")) {
-			myjc.CallStatic ("showPromotion");
+		using (AndroidJavaClass javaClass = new AndroidJavaClass ("com.telbetor.promotion.Unity3d.Unity3dHelper")) {
+			javaClass.CallStatic ("showPromotion");
 		}
 	}
 

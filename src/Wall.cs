@@ -62,7 +62,7 @@ public class Wall : MonoBehaviour {
 	/// </summary>
 	public int CalculateSteps(int startX, int endX, int startY, int endY) {
 		int minSteps = 0;
-		int tempResult;
+		int heightStep;
 		int direction;
 		int i;
 		int height;
@@ -78,8 +78,8 @@ public class Wall : MonoBehaviour {
 		// reaches endX. It never runs when startX equals endX.
 		while(Mathf.Abs(i) != Mathf.Abs(endX))
 		{
-			tempResult = CharacterManager.heights[i+direction] - CharacterManager.heights[i];
-			minSteps += Mathf.Max(1, Mathf.Abs(tempResult));
+			heightStep = CharacterManager.heights[i+direction] - CharacterManager.heights[i];
+			minSteps += Mathf.Max(1, Mathf.Abs(heightStep));
 			i += direction;
 		}
 		height = startY - CharacterManager.heights[startX];

@@ -7,13 +7,13 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of the plan, each played through the example's scene.
+/// One test for each thing the game does, each played through the example's scene.
 /// </summary>
-public class JobTests {
+public class PlayTests {
 	static SceneManager Scene { get { return Managers.sceneManager; } }
 
 	[Fact]
-	public void Job01_SplashGivesWayToTheMenuOnTimeOrWhenThePromotionLoads () {
+	public void SplashGivesWayToTheMenuOnTimeOrWhenThePromotionLoads () {
 		Game.New ();
 		Game.Do ("wait 2.4");
 		Assert.Equal ("Splash", SceneManager.gameState);
@@ -27,7 +27,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job02_FirstPlayShowsTheInstructionsAndTheSecondStartsARun () {
+	public void FirstPlayShowsTheInstructionsAndTheSecondStartsARun () {
 		Game.New ();
 		Game.Do ("wait 3", "sceneManager LoadSceneFromMenu");
 		Assert.Equal ("Menu", SceneManager.gameState);
@@ -39,7 +39,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job03_RollingIntoTheHoleScoresWhenTheWallPasses () {
+	public void RollingIntoTheHoleScoresWhenTheWallPasses () {
 		Game.New ();
 		Game.StartRun ();
 		int p = CharacterManager.currentPattern;
@@ -54,7 +54,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job04_ACoinTakenIsCountedAndSaved () {
+	public void ACoinTakenIsCountedAndSaved () {
 		Game.New ();
 		Game.StartRun ();
 		Assert.Matches ("(?m)^[#BC.]*o[#BC.]*$", GameScene.Report ());
@@ -66,7 +66,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job05_AHitEndsTheRunWithTheScoreAndTheBest () {
+	public void AHitEndsTheRunWithTheScoreAndTheBest () {
 		Game.New ();
 		Game.StartRun ();
 		Game.Do ("right", "wait 3", "left", "wait 3.2");
@@ -86,7 +86,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job06_ReplayStartsAFreshRun () {
+	public void ReplayStartsAFreshRun () {
 		Game.New ();
 		Game.StartRun ();
 		Game.Do ("right", "wait 3", "left", Game.die, Game.replay, "wait 0.3");
@@ -109,7 +109,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job07_WallsGetHarderAndAlwaysLeaveAReachableHole () {
+	public void WallsGetHarderAndAlwaysLeaveAReachableHole () {
 		Game.New ();
 		Game.StartRun ();
 		int s = CharacterManager.currentStartPos, p = CharacterManager.currentPattern;
@@ -144,7 +144,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job08_ShopUnlocksWithCoinsAndAppliesTheChosenTheme () {
+	public void ShopUnlocksWithCoinsAndAppliesTheChosenTheme () {
 		Game.New ();
 		PlayerPrefs.SetInt ("Coin", 60);
 		Game.Restart ();
@@ -173,7 +173,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job09_TheFacebookPageUnlocksTheSpecialTheme () {
+	public void TheFacebookPageUnlocksTheSpecialTheme () {
 		Game.New ();
 		Game.StartRun ();
 		Game.Do (Game.die, "sceneManager ShowShopCanvas");
@@ -189,7 +189,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job10_ShareHandsOnTheScoreWithAScreenshot () {
+	public void ShareHandsOnTheScoreWithAScreenshot () {
 		Game.New ();
 		Game.StartRun ();
 		Game.Do ("right", "wait 3", "left", Game.die);
@@ -210,7 +210,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job11_ANewBestIsReportedAndShownOnTheBoard () {
+	public void ANewBestIsReportedAndShownOnTheBoard () {
 		Game.New ();
 		Game.StartRun ();
 		// Signed out since the start: the best waits for the sign-in that the board asks for.
@@ -222,7 +222,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job12_RemoveAdsOnlyWhenPaidAndRestoreReports () {
+	public void RemoveAdsOnlyWhenPaidAndRestoreReports () {
 		Game.New ();
 		Game.StartRun ();
 		Game.Do (Game.die);
@@ -251,7 +251,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job13_BannerOnGameOverAndAnInterstitialAfterFiveRunsAndTheTime () {
+	public void BannerOnGameOverAndAnInterstitialAfterFiveRunsAndTheTime () {
 		Game.New ();
 		SceneManager.sessionSinceLastAds = 0;
 		SceneManager.timeSinceLastAds = 0;
@@ -275,7 +275,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job14_TheFifthRunOffersCoinsForARewardedAd () {
+	public void TheFifthRunOffersCoinsForARewardedAd () {
 		Game.New ();
 		Game.StartRun ();
 		GameObject offer = Managers.adsManager.rewardOfferBtn;
@@ -299,7 +299,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job15_SoundAndMusicTogglesAreSaved () {
+	public void SoundAndMusicTogglesAreSaved () {
 		Game.New ();
 		SoundManager sound = Managers.soundManager;
 		Game.Do ("soundManager ToggleMusic", "soundManager ToggleSound");
@@ -318,7 +318,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job16_TextsFollowTheSystemLanguage () {
+	public void TextsFollowTheSystemLanguage () {
 		Game.New ("fr_FR.UTF-8");
 		Assert.Equal ("JOUER", GameObject.Find ("playLabel").GetComponent<UnityEngine.UI.Text> ().text);
 		Game.StartRun ();
@@ -331,7 +331,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job17_EachRunGetsANewBackgroundAndTheThemeSetsTheCubeColour () {
+	public void EachRunGetsANewBackgroundAndTheThemeSetsTheCubeColour () {
 		Game.New ();
 		ThemeManager theme = Managers.themeManager;
 		Assert.Equal (theme.cubeColors [0], theme.cubeMeshRenderer.material.GetColor ("_MainColor"));
@@ -350,7 +350,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job18_TheLinksOpenTheirAddresses () {
+	public void TheLinksOpenTheirAddresses () {
 		Game.New ();
 		Game.StartRun ();
 		Game.Do (Game.die);
@@ -360,7 +360,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job19_ThePromotionIsRequestedOncePerAppRunAndItsMessageHidesTheBanner () {
+	public void ThePromotionIsRequestedOncePerAppRunAndItsMessageHidesTheBanner () {
 		Game.New ();
 		Game.New ();
 		Assert.Single (Regex.Matches (Game.Log.ToString (), "showPromotion"));
@@ -369,7 +369,7 @@ public class JobTests {
 	}
 
 	[Fact]
-	public void Job20_CreateCharSetAddsEachCharacterOnce () {
+	public void CreateCharSetAddsEachCharacterOnce () {
 		Game.New ();
 		LocManager loc = Managers.locManager;
 		loc.charSet = "B";
